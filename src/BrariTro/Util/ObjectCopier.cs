@@ -1,0 +1,66 @@
+using System;
+
+using System.IO;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
+
+
+namespace BrariTro.Util
+{
+    public static class ObjectCopier
+    {
+        /// <summary>
+        /// The serializable check runs on the declared type T before the null check, so a null
+        /// value of a non-serializable T still throws.
+        /// </summary>
+        public static T Clone<T>(T source)
+        {
+            if (!typeof(T).IsSerializable)
+            {
+                throw new ArgumentException("The type must be serializable.", "source");
+            }
+
+            // Don't serialize a null object, simply return the default for that object
+            if (Object.ReferenceEquals(source, null))
+            {
+                return default(T);
+            }
+
+            return (T)Deserialize(source);
+        }
+
+        static object Deserialize(object source)
+        {
+
+            // Every object reachable from the source must be serializable, or Serialize throws.
+            IFormatter formatter = new BinaryFormatter();
+            using (Stream stream = new MemoryStream())
+            {
+                formatter.Serialize(stream, source);
+                // The stream must be rewound because Serialize leaves its position at the end.
+                stream.Seek(0, SeekOrigin.Begin);
+                return formatter.Deserialize(stream);
+            }
+        }
+
+        /// <summary>
+        /// Makes a deep copy of an object
+        /// </summary>
+        /// <param name="source">The object being copied</param>
+        /// <returns>The new object</returns>
+        public static object Clone(object source)
+        {
+            // Unlike the generic version, null is returned before the type check, and the check
+            // uses the runtime type.
+            if (source == null)
+            {
+                return null;
+            }
+            if (!source.GetType().IsSerializable)
+            {
+                throw new ArgumentException("The type must be serializable.", "source");
+            }
+            return Deserialize(source);
+        }
+    }
+}
