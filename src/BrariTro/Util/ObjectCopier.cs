@@ -3,6 +3,7 @@ using System;
 using System.IO;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
+using Microsoft.Xna.Framework;
 
 
 namespace BrariTro.Util
@@ -34,6 +35,10 @@ namespace BrariTro.Util
 
             // Every object reachable from the source must be serializable, or Serialize throws.
             IFormatter formatter = new BinaryFormatter();
+            // MonoGame's Vector3 is not marked serializable, so it is copied through a surrogate.
+            SurrogateSelector selector = new SurrogateSelector();
+            selector.AddSurrogate(typeof(Vector3), new StreamingContext(StreamingContextStates.All), new Vector3Surrogate());
+            formatter.SurrogateSelector = selector;
             using (Stream stream = new MemoryStream())
             {
                 formatter.Serialize(stream, source);
@@ -61,6 +66,22 @@ namespace BrariTro.Util
                 throw new ArgumentException("The type must be serializable.", "source");
             }
             return Deserialize(source);
+        }
+    }
+
+    class Vector3Surrogate : ISerializationSurrogate
+    {
+        public void GetObjectData(object obj, SerializationInfo info, StreamingContext context)
+        {
+            Vector3 v = (Vector3)obj;
+            info.AddValue("X", v.X);
+            info.AddValue("Y", v.Y);
+            info.AddValue("Z", v.Z);
+        }
+
+        public object SetObjectData(object obj, SerializationInfo info, StreamingContext context, ISurrogateSelector selector)
+        {
+            return new Vector3(info.GetSingle("X"), info.GetSingle("Y"), info.GetSingle("Z"));
         }
     }
 }
