@@ -34,7 +34,8 @@ namespace ExternalClasses.Sounds
             MediaPlayer.Volume = 0.03f;
 
             library = new MediaLibrary();
-            var loadedSongs = new List<Song>(library.Songs);
+            // MediaLibrary.Songs is null where the platform has no library (DesktopGL).
+            var loadedSongs = new List<Song>(library.Songs ?? Enumerable.Empty<Song>());
 
             rnd = new Random((int) DateTime.Now.Ticks);
         }
