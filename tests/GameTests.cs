@@ -273,6 +273,10 @@ namespace BrariTro.Tests
             Assert.True(fixture.WaitFor(() => MediaPlayer.State != MediaState.Playing, 5));
             fixture.Run(() => MusicPlayer.Play(content, @"Music\Missing", true));
             Assert.NotEqual(MediaState.Playing, MediaPlayer.State);
+            // No library on this host: library play starts nothing and says nothing.
+            fixture.Run(MusicPlayer.PlayLibrary);
+            Assert.True(MusicPlayer.UseMediaLibrary);
+            Assert.NotEqual(MediaState.Playing, MediaPlayer.State);
             fixture.Run(() => MusicPlayer.Play(content, @"Music\Theme", true));
         }
 

@@ -1,4 +1,3 @@
-using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
@@ -22,6 +21,7 @@ namespace BrariTro
         public SoundEffectsPlayer SoundEffects;
         private Camera camera;
         private Perspective perspective;
+        private Model character;
         private PCGamePadState lastPadState;
 
         public BrariTroGame()
@@ -36,6 +36,7 @@ namespace BrariTro
         {
             PCGamePad.input = new InputManager();
             Animations = new Animations(Content);
+            character = Content.Load<Model>(@"characters\default\character");
             Player = new MultiAnimationPlayer(Animations);
             Player.StartTake(MultiAnimationPlayer.Idle);
             SoundEffects = new SoundEffectsPlayer(new SoundEffectsCollection(Content), Vector3.Zero);
@@ -67,7 +68,7 @@ namespace BrariTro
         {
             GraphicsDevice.Clear(Color.CornflowerBlue);
 
-            foreach (ModelMesh mesh in Content.Load<Model>(@"characters\default\character").Meshes)
+            foreach (ModelMesh mesh in character.Meshes)
             {
                 foreach (SkinnedEffect effect in mesh.Effects)
                 {

@@ -1,5 +1,5 @@
-using System;
 using System.Collections.Generic;
+using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content.Pipeline;
 using Microsoft.Xna.Framework.Content.Pipeline.Graphics;
@@ -52,7 +52,7 @@ namespace ExternalClasses.Pipeline
                 }
 
                 // Stable, so keys of the same time keep their channel order.
-                keyframes = new List<Keyframe>(System.Linq.Enumerable.OrderBy(keyframes, k => k.Time));
+                keyframes = keyframes.OrderBy(k => k.Time).ToList();
                 animationClips.Add(animation.Key, new AnimationClip(animation.Value.Duration, keyframes));
             }
 
