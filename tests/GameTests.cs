@@ -56,11 +56,42 @@ namespace BrariTro.Tests
     public class AnimationTests
     {
         private static readonly TimeSpan Quarter = TimeSpan.FromSeconds(0.25);
+        private readonly GameFixture fixture;
         private readonly Animations animations;
 
         public AnimationTests(GameFixture fixture)
         {
+            this.fixture = fixture;
             animations = fixture.Game.Animations;
+        }
+
+        /// <summary>
+        /// The game's content, with takes and a bone that name what does not exist. The model comes
+        /// from the game's own content: a second copy's effects would share, and free, its shaders.
+        /// </summary>
+        private class EditedContent : ContentManager
+        {
+            private readonly ContentManager content;
+
+            public EditedContent(ContentManager content) : base(content.ServiceProvider, content.RootDirectory)
+            {
+                this.content = content;
+            }
+
+            public override T Load<T>(string assetName)
+            {
+                if (typeof(T) == typeof(Microsoft.Xna.Framework.Graphics.Model))
+                    return content.Load<T>(assetName);
+                T asset = base.Load<T>(assetName);
+                if (asset is AnimationTakes takes)
+                {
+                    takes.Takes.Add(new AnimationTake { Name = "NoClip", Clip = "Missing", LayerName = "LowerBody" });
+                    takes.Takes.Add(new AnimationTake { Name = "NoLayer", Clip = "Walk", LayerName = "Missing" });
+                }
+                if (asset is AnimationLayers layers)
+                    layers.Layers[0].ActiveBones.Add("Missing");
+                return asset;
+            }
         }
 
         [Fact]
@@ -77,6 +108,21 @@ namespace BrariTro.Tests
             Assert.Equal(new[] { "Spine", "LeftArm", "RightArm" }.Select(b => animations.skinningData.BoneIndices[b]),
                 animations.Layers.Layers[1].ActiveBoneIndexes);
             Assert.Null(animations.GetTake("Unknown"));
+        }
+
+        [Fact]
+        public void TakesWithoutClipOrLayerAndUnknownBonesAreLeftOut()
+        {
+            Animations edited = fixture.Run(() =>
+            {
+                using (EditedContent content = new EditedContent(fixture.Game.Content))
+                    return new Animations(content);
+            });
+            Assert.Equal(new[] { false, false }, edited.Takes.Takes.Where(t => t.Name.StartsWith("No")).Select(t => t.Valid));
+            Assert.Null(edited.GetTake("NoClip"));
+            Assert.Null(edited.GetTake("NoLayer"));
+            Assert.NotNull(edited.GetTake("Walk"));
+            Assert.Equal(animations.Layers.Layers[0].ActiveBoneIndexes, edited.Layers.Layers[0].ActiveBoneIndexes);
         }
 
         [Fact]
@@ -262,7 +308,8 @@ namespace BrariTro.Tests
             Assert.NotNull(theme);
             Assert.True(fixture.WaitFor(() => MediaPlayer.State == MediaState.Playing && MediaPlayer.Queue.ActiveSong == theme, 5));
 
-            Song other = fixture.Run(() => new ContentManager(fixture.Game.Services, content.RootDirectory).Load<Song>(@"Music\Theme"));
+            ContentManager otherContent = new ContentManager(fixture.Game.Services, content.RootDirectory);
+            Song other = fixture.Run(() => otherContent.Load<Song>(@"Music\Theme"));
             fixture.Run(() => MusicPlayer.InterruptWithThisSong(other));
             Assert.True(fixture.Run(() => MediaPlayer.Queue.ActiveSong == other && !MediaPlayer.IsRepeating));
             // The song ends on MonoGame's streaming thread, which resumes the first one.
@@ -278,6 +325,7 @@ namespace BrariTro.Tests
             Assert.True(MusicPlayer.UseMediaLibrary);
             Assert.NotEqual(MediaState.Playing, MediaPlayer.State);
             fixture.Run(() => MusicPlayer.Play(content, @"Music\Theme", true));
+            fixture.Run(otherContent.Unload);
         }
 
         [Fact]
