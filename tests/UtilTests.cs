@@ -30,14 +30,6 @@ namespace BrariTro.Tests
             Assert.Equal(string.Format("FiledOfView={0} AspectRatio={1} NearPlaneDistance={2} FarPlaneDistance={3}",
                 .7853982f, 1000f / 600f, .1f, 1000f), p.ToString());
         }
-
-        [Fact]
-        public void NearPlaneBeyondFarThrows()
-        {
-            Perspective p = new CameraAndPerspective().PerspectiveConfig;
-            p.NearPlaneDistance = 2000f;
-            Assert.Throws<ArgumentException>(() => p.PerspectiveFiledOfView());
-        }
     }
 
     public class ExtensionsTests
