@@ -16,7 +16,7 @@ namespace BrariTro.Tests
         private class TestGame : BrariTroGame
         {
             public readonly ConcurrentQueue<Action> Work = new ConcurrentQueue<Action>();
-            public Color[] Frame;
+            public TaskCompletionSource<Color[]> FrameRequest;
 
             protected override void Update(GameTime gameTime)
             {
@@ -28,8 +28,12 @@ namespace BrariTro.Tests
             protected override void Draw(GameTime gameTime)
             {
                 base.Draw(gameTime);
-                Frame = new Color[GraphicsDevice.PresentationParameters.BackBufferWidth * GraphicsDevice.PresentationParameters.BackBufferHeight];
-                GraphicsDevice.GetBackBufferData(Frame);
+                if (FrameRequest == null)
+                    return;
+                Color[] frame = new Color[GraphicsDevice.PresentationParameters.BackBufferWidth * GraphicsDevice.PresentationParameters.BackBufferHeight];
+                GraphicsDevice.GetBackBufferData(frame);
+                FrameRequest.SetResult(frame);
+                FrameRequest = null;
             }
         }
 
@@ -38,8 +42,17 @@ namespace BrariTro.Tests
 
         public BrariTroGame Game { get { return game; } }
 
-        /// <summary> The last drawn frame, row by row. </summary>
-        public Color[] Frame { get { return Run(() => game.Frame); } }
+        /// <summary> The next drawn frame, row by row. </summary>
+        public Color[] Frame
+        {
+            get
+            {
+                TaskCompletionSource<Color[]> request = new TaskCompletionSource<Color[]>();
+                Run(() => game.FrameRequest = request);
+                Assert.True(request.Task.Wait(TimeSpan.FromSeconds(20)), "the game did not draw");
+                return request.Task.Result;
+            }
+        }
 
         public GameFixture()
         {
