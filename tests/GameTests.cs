@@ -147,6 +147,11 @@ namespace BrariTro.Tests
             player.Update(TimeSpan.FromSeconds(1), true, Matrix.Identity);
             Assert.True(player.IsTakeRunning(MultiAnimationPlayer.Walk));
             Assert.Equal(0.25f, player.GetTakeProgress(MultiAnimationPlayer.Walk), 3);
+
+            // A looping pose, a clip of no length, keeps running.
+            player.ThisCharactersAnimations[0].Reset(new AnimationClip(TimeSpan.Zero, new List<Keyframe>()), false);
+            Assert.True(System.Threading.Tasks.Task.Run(() => player.Update(Quarter, true, Matrix.Identity)).Wait(2000));
+            Assert.True(player.IsTakeRunning(MultiAnimationPlayer.Walk));
         }
 
         [Fact]

@@ -156,6 +156,32 @@ namespace BrariTro.Tests
             Assert.True(other.Join(2000));
             Assert.True(entered);
         }
+
+        [Fact]
+        public void ThreadsLockingTogetherNeverOverlap()
+        {
+            BrariTro.Util.SpinLock l = new BrariTro.Util.SpinLock(0);
+            int inside = 0, overlaps = 0;
+            Thread[] threads = new Thread[4];
+            for (int t = 0; t < threads.Length; t++)
+            {
+                threads[t] = new Thread(() =>
+                {
+                    for (int n = 0; n < 100000; n++)
+                    {
+                        l.Lock();
+                        if (Interlocked.Increment(ref inside) != 1)
+                            Interlocked.Increment(ref overlaps);
+                        Interlocked.Decrement(ref inside);
+                        l.Unlock();
+                    }
+                });
+                threads[t].Start();
+            }
+            foreach (Thread thread in threads)
+                thread.Join();
+            Assert.Equal(0, overlaps);
+        }
     }
 
     public class PriorityQueueTests

@@ -22,26 +22,26 @@ namespace BrariTro.Util
             }
         }
 
-        private volatile bool locked;
+        private int locked;
 
         public SpinLock(long ticks)
         {
             WaitTicks = ticks;
-            locked = false;
+            locked = 0;
         }
 
         public void Lock()
         {
-            while (locked)
+            // Checks and sets the flag in one step, so only one waiting thread takes it.
+            while (Interlocked.CompareExchange(ref locked, 1, 0) != 0)
             {
                 Thread.Sleep(waitInterval);
             }
-            locked = true;
         }
 
         public void Unlock()
         {
-            locked = false;
+            Interlocked.Exchange(ref locked, 0);
         }
 
 

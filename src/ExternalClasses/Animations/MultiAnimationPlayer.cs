@@ -137,7 +137,7 @@ namespace ExternalClasses.Animations
                             }
                             else
                             {
-                                while (ThisCharactersAnimations[i].Time >= ThisCharactersAnimations[i].Clip.Duration)
+                                while (ThisCharactersAnimations[i].Clip.Duration > TimeSpan.Zero && ThisCharactersAnimations[i].Time >= ThisCharactersAnimations[i].Clip.Duration)
                                     ThisCharactersAnimations[i].Time -= ThisCharactersAnimations[i].Clip.Duration;
 
                                 ThisCharactersAnimations[i].Progress = (float)(ThisCharactersAnimations[i].Time.TotalSeconds / ThisCharactersAnimations[i].Clip.Duration.TotalSeconds);
