@@ -238,10 +238,21 @@ namespace BrariTro.Tests
             this.fixture = fixture;
         }
 
-        private int PlayingInstances()
+        private static int PlayingInstances()
         {
             Type pool = typeof(SoundEffect).Assembly.GetType("Microsoft.Xna.Framework.Audio.SoundEffectInstancePool");
             return ((System.Collections.IList)pool.GetField("_playingInstances", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Count;
+        }
+
+        /// <summary> How many more instances play after play runs on the game's thread. </summary>
+        private int NewlyPlaying(Action play)
+        {
+            return fixture.Run(() =>
+            {
+                int before = PlayingInstances();
+                play();
+                return PlayingInstances() - before;
+            });
         }
 
         [Fact]
@@ -261,28 +272,16 @@ namespace BrariTro.Tests
             Console.SetOut(log);
             try
             {
-                Assert.Equal(1, fixture.Run(() =>
-                {
-                    int before = PlayingInstances();
-                    player.PlaySoundEffect("Attack", new Vector2(1, 0));
-                    return PlayingInstances() - before;
-                }));
-                Assert.Equal(0, fixture.Run(() =>
-                {
-                    int before = PlayingInstances();
-                    player.PlaySoundEffect("Unknown", Vector2.Zero);
-                    return PlayingInstances() - before;
-                }));
+                Assert.Equal(1, NewlyPlaying(() => player.PlaySoundEffect("Attack", new Vector2(1, 0))));
+                Assert.Equal(0, NewlyPlaying(() => player.PlaySoundEffect("Unknown", Vector2.Zero)));
                 Assert.Contains("ERROR: SoundEffect Unknown does not exist!!!", log.ToString());
 
                 log.GetStringBuilder().Clear();
                 player.Muted = true;
-                Assert.Equal(0, fixture.Run(() =>
+                Assert.Equal(0, NewlyPlaying(() =>
                 {
-                    int before = PlayingInstances();
                     player.PlaySoundEffect("Block", Vector2.Zero);
                     player.PlaySoundEffect("Unknown", Vector2.Zero);
-                    return PlayingInstances() - before;
                 }));
                 Assert.Equal("", log.ToString());
             }
