@@ -75,11 +75,10 @@ namespace BrariTro.Util
         public static Perspective Default(GraphicsDeviceManager graphics)
         {
             Perspective perspective = new Perspective();
-            // Both sizes are cast to float before dividing, so 1000 by 600 gives about 1.667
-            // rather than 1. A height of zero gives infinity.
-            perspective.AspectRatio = (float)graphics.PreferredBackBufferWidth / (float)graphics.PreferredBackBufferHeight;
-            // This is about pi/4, which is 45 degrees.
-            perspective.FieldOfView = .7853982f;
+            // The width is cast to float, so 1000 by 600 gives about 1.667 rather than 1. A height
+            // of zero gives infinity.
+            perspective.AspectRatio = (float)graphics.PreferredBackBufferWidth / graphics.PreferredBackBufferHeight;
+            perspective.FieldOfView = MathHelper.PiOver4;
             perspective.FarPlaneDistance = 1000f;
             perspective.NearPlaneDistance = .1f;
 

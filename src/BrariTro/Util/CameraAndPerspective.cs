@@ -23,7 +23,7 @@ namespace BrariTro.Util
             perspective.AspectRatio = 1000f / 600f;
             perspective.FarPlaneDistance = 1000f;
             perspective.NearPlaneDistance = .1f;
-            perspective.FieldOfView = .7853982f;
+            perspective.FieldOfView = MathHelper.PiOver4;
 
             this.PerspectiveConfig = perspective;
         }
