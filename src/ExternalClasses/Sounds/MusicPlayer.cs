@@ -34,8 +34,6 @@ namespace ExternalClasses.Sounds
             MediaPlayer.Volume = 0.03f;
 
             library = new MediaLibrary();
-            // MediaLibrary.Songs is null where the platform has no library (DesktopGL).
-            var loadedSongs = new List<Song>(library.Songs ?? Enumerable.Empty<Song>());
 
             rnd = new Random((int) DateTime.Now.Ticks);
         }
@@ -157,7 +155,7 @@ namespace ExternalClasses.Sounds
                 Interrupted = false;
             }
             //Defect fix song play until end
-            if (UseMediaLibrary && MediaPlayer.State == MediaState.Paused && MediaPlayer.PlayPosition == TimeSpan.FromTicks(0))
+            if (UseMediaLibrary && MediaPlayer.State == MediaState.Paused && MediaPlayer.PlayPosition == TimeSpan.Zero)
             {
                 // A library song left paused at position zero is treated like a stop and followed
                 // by another.
