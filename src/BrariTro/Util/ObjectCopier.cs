@@ -27,10 +27,10 @@ namespace BrariTro.Util
                 return default(T);
             }
 
-            return (T)Deserialize(source);
+            return (T)DeepCopy(source);
         }
 
-        static object Deserialize(object source)
+        static object DeepCopy(object source)
         {
 
             // Every object reachable from the source must be serializable, or Serialize throws.
@@ -65,7 +65,7 @@ namespace BrariTro.Util
             {
                 throw new ArgumentException("The type must be serializable.", "source");
             }
-            return Deserialize(source);
+            return DeepCopy(source);
         }
     }
 
